@@ -67,6 +67,9 @@ public static class Host
                 break;
             case "touch":
                 Collider other = Find(words[1]).GetComponent<Collider>();
+                // A hidden object meets nothing.
+                if (!other.gameObject.activeInHierarchy)
+                    break;
                 if (other.isTrigger)
                     player.SendMessage("OnTriggerEnter", other);
                 else
@@ -88,13 +91,15 @@ public static class Host
     }
 
     /// <summary>A scene object by name, shown or hidden, as a button's inspector reference holds it.</summary>
-    public static GameObject Find(string name) =>
-        Object.FindObjectsOfType<Transform>(true).FirstOrDefault(t => t.name == name)?.gameObject ?? throw new ArgumentException("no object " + name);
+    public static GameObject Find(string name) => Named(name) ?? throw new ArgumentException("no object " + name);
+
+    static GameObject Named(string name) => Object.FindObjectsOfType<Transform>(true).FirstOrDefault(t => t.name == name)?.gameObject;
 
     static object Argument(string text)
     {
-        if (Object.FindObjectsOfType<Transform>(true).Any(t => t.name == text))
-            return Find(text);
+        GameObject named = Named(text);
+        if (named != null)
+            return named;
         if (int.TryParse(text, out int number))
             return number;
         if (bool.TryParse(text, out bool flag))

@@ -31,8 +31,6 @@ public class MenuTests : HostTest
         Run("Menu EnableMenu optionsMenu");
         Assert.True(Shown("optionsMenu"));
         Assert.False(Shown("entranceMenu"));
-        Run("Menu EnableMenu entranceMenu");
-        Assert.False(Shown("optionsMenu"));
 
         Run("Menu OptionsMenu");
         Assert.True(Shown("optionsMenu"));

@@ -117,12 +117,12 @@ public class StageTests : HostTest
         Assert.Equal((0, 2), (player.combo, player.maxCombo));
 
         // The reward is capped at 20 times 100.
-        Run("move TrafficCar 1.5 1 0", "frames 1");
+        Run("move TrafficCar -1.5 1 0", "frames 1");
         player.combo = 40;
         Run("move TrafficCar 0 1 50", "frames 1");
         Assert.Equal("+2000", TextOf("pointsText"));
 
-        Run("drive 50", "move TrafficCar -1.5 1 0", "frames 1", "move TrafficCar 0 1 50", "frames 1");
+        Run("drive 50", "move TrafficCar 1.5 1 0", "frames 1", "move TrafficCar 0 1 50", "frames 1");
         Assert.Equal(3, player.nearMisses);
     }
 
