@@ -30,6 +30,8 @@ public class TCS_OrbitCamera : MonoBehaviour {
         Vector3 angles = transform.eulerAngles;
         x = angles.y;
         y = angles.x;
+        smoothX = x;
+        smoothY = y;
 
 
         // Make the rigid body not change rotation
