@@ -62,8 +62,8 @@ public class TCS_PlayerHandler : MonoBehaviour {
                     // threshold. Speeding again first keeps adding to the same amount.
                     if (overSpeedCoins != 0)
                     {
-                        totalCoins += Mathf.CeilToInt(overSpeedCoins);
-						TCS_Viewport.Instance.ShowPoints (Mathf.CeilToInt (overSpeedCoins));
+                        totalCoins += overSpeedCoins;
+						TCS_Viewport.Instance.ShowPoints (overSpeedCoins);
                         overSpeedCoins = 0;
                         overSpeedCoinsFloat = 0f;
                     }
@@ -86,8 +86,8 @@ public class TCS_PlayerHandler : MonoBehaviour {
                 {
                     if (overSpeedCoins != 0)
                     {
-                        totalCoins += Mathf.CeilToInt(overSpeedCoins);
-						TCS_Viewport.Instance.ShowPoints (Mathf.CeilToInt (overSpeedCoins));
+                        totalCoins += overSpeedCoins;
+						TCS_Viewport.Instance.ShowPoints (overSpeedCoins);
                         overSpeedCoins = 0;
                         overSpeedCoinsFloat = 0f;
                     }
@@ -116,7 +116,7 @@ public class TCS_PlayerHandler : MonoBehaviour {
         // check for game over, so this can run on later frames too.
         if (totalEnergy < 0)
         {
-            totalCoins += Mathf.CeilToInt(overSpeedCoins);
+            totalCoins += overSpeedCoins;
             overSpeedCoins = 0;
             overSpeedCoinsFloat = 0f;
             gameObject.SendMessage("DisableController", SendMessageOptions.DontRequireReceiver);
@@ -229,8 +229,8 @@ public class TCS_PlayerHandler : MonoBehaviour {
 
                 // Reward is 100 × combo/1.5, clamped to 1..20. Combo 1 gives 100, combo 3 gives
                 // 200, and combo 30 or more gives 2000.
-                TCS_Viewport.Instance.ShowPoints((int)(100 * Mathf.Clamp((((float)combo) / 1.5f), 1f, 20f)));
-                totalCoins += (int)(100 * Mathf.Clamp((((float)combo) / 1.5f), 1f, 20f));
+                TCS_Viewport.Instance.ShowPoints((int)(100 * Mathf.Clamp(combo / 1.5f, 1f, 20f)));
+                totalCoins += (int)(100 * Mathf.Clamp(combo / 1.5f, 1f, 20f));
                 currentTrafficCarNameLeft = null;
             }
             else
@@ -259,8 +259,8 @@ public class TCS_PlayerHandler : MonoBehaviour {
 
                 RCC_CreateAudioSource.NewAudioSource(gameObject, TCS_Properties.Instance.nearMissAudioClip.name, 0f, 0f, .25f, TCS_Properties.Instance.nearMissAudioClip, false, true, true);
 
-                TCS_Viewport.Instance.ShowPoints((int)(100 *  Mathf.Clamp((((float) combo/1.5f)), 1f, 20f)));
-                totalCoins += (int)(100 * Mathf.Clamp((((float)combo / 1.5f)), 1f, 20f));
+                TCS_Viewport.Instance.ShowPoints((int)(100 * Mathf.Clamp(combo / 1.5f, 1f, 20f)));
+                totalCoins += (int)(100 * Mathf.Clamp(combo / 1.5f, 1f, 20f));
                 currentTrafficCarNameRight = null;
             }
             else
@@ -299,7 +299,7 @@ public class TCS_PlayerHandler : MonoBehaviour {
                 // This uses the fixed layer name TrafficCar, not the trafficCarsLayer property.
                 if (col.gameObject.layer == LayerMask.NameToLayer("TrafficCar"))
                 {
-                    totalCoins += Mathf.CeilToInt(overSpeedCoins);
+                    totalCoins += overSpeedCoins;
                     overSpeedCoins = 0;
                     overSpeedCoinsFloat = 0f;
                     gameObject.SendMessage("DisableController", SendMessageOptions.DontRequireReceiver);
@@ -323,6 +323,6 @@ public class TCS_PlayerHandler : MonoBehaviour {
 
         RaycastHit hit;
         if (Physics.Raycast(wh.transform.position, -Vector3.up, out hit, 10f))
-            transform.position = new Vector3 (transform.position.x, hit.point.y + currentGap + (wh.radius / 1) + wh.suspensionDistance / 2, transform.position.z);
+            transform.position = new Vector3 (transform.position.x, hit.point.y + currentGap + wh.radius + wh.suspensionDistance / 2, transform.position.z);
     }
 }
