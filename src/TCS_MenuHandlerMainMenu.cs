@@ -128,12 +128,12 @@ public class TCS_MenuHandlerMainMenu : MonoBehaviour {
         // spawnedPlayerVehicles indices match the vehicles array.
         for (int i = 0; i < TCS_PlayerVehicles.Instance.vehicles.Length; i++)
         {
-            GameObject spawnedVehicles = Instantiate(TCS_PlayerVehicles.Instance.vehicles[i].vehicle.gameObject, spawnTransform.position, spawnTransform.rotation) as GameObject;
+            GameObject spawnedVehicle = Instantiate(TCS_PlayerVehicles.Instance.vehicles[i].vehicle.gameObject, spawnTransform.position, spawnTransform.rotation);
             // DisableController stops showroom copies from taking input; DontRequireReceiver lets
             // prefabs with no such method pass without an error.
-            spawnedVehicles.SendMessage("DisableController", SendMessageOptions.DontRequireReceiver);
-            spawnedVehicles.SetActive(false);
-            spawnedPlayerVehicles.Add(spawnedVehicles);
+            spawnedVehicle.SendMessage("DisableController", SendMessageOptions.DontRequireReceiver);
+            spawnedVehicle.SetActive(false);
+            spawnedPlayerVehicles.Add(spawnedVehicle);
         }
     }
 
