@@ -260,9 +260,9 @@ public class TCS_MenuHandlerMainMenu : MonoBehaviour {
         PlayerPrefs.SetInt("SelectedVehicleIndex", vehicleIndex);
     }
 
-    public void SelectScene (string selectedLevelIndex)
+    public void SelectScene (string selectedSceneName)
     {
-        PlayerPrefs.SetString("SceneIndex", selectedLevelIndex);
+        PlayerPrefs.SetString("SceneIndex", selectedSceneName);
     }
 
     /// <summary>
@@ -294,10 +294,10 @@ public class TCS_MenuHandlerMainMenu : MonoBehaviour {
     /// </summary>
     public void StartScene ()
     {
-        string sceneIndex = PlayerPrefs.GetString("SceneIndex");
+        string sceneName = PlayerPrefs.GetString("SceneIndex");
         ADManager.ShowInterstitial();
 
-        SceneManager.LoadScene(sceneIndex);
+        SceneManager.LoadScene(sceneName);
     }
 
     public void DisplayingUI()
